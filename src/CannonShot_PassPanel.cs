@@ -115,17 +115,17 @@ public class CannonShot_PassPanel : MonoBehaviour
         tip2.SetActive(false);
 
         // Once every gun has been awarded, newSkinID reaches gunList.Count and no progress is
-        // shown. IncreaseProgress is then never scheduled, so the panel's buttons stay hidden.
+        // shown, but IncreaseProgress is still scheduled so the panel's buttons appear.
         if (data.newSkinID < data.gunList.Count)
         {
             skinBgImg.sprite = Singleton<CannonShot_ResManager>.Instance.LoadGunBgSprits()[data.newSkinID];
             skinImg.sprite = Singleton<CannonShot_ResManager>.Instance.LoadGunSkinSprits()[data.newSkinID];
             skinImg.fillAmount = (float)data.currentSkinSchedule;
             jinduTxt.text = Mathf.Round(skinImg.fillAmount * 100) + "%";
-            // The fill starts one second after the panel opens, so the saved progress is visible
-            // before it grows.
-            Invoke("IncreaseProgress", 1);
         }
+        // The fill starts one second after the panel opens, so the saved progress is visible
+        // before it grows.
+        Invoke("IncreaseProgress", 1);
 
         // The level counter moves on as soon as the panel opens. ReStartGame has to undo this
         // before reloading.

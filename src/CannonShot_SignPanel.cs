@@ -1,4 +1,4 @@
-using welvabex;
+using lygame;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -94,9 +94,9 @@ public class CannonShot_SignPanel : MonoBehaviour
 			Debug.Log("Can't acquire continuous signTimes! SignIn forbidden.");
 			return;
 		}
-		// A count above 7 means a full week is done, so the streak restarts at 0 before the items
+		// A count of 7 means a full week is done, so the streak restarts at 0 before the items
 		// are drawn.
-		if (continuousSignTimes > 7)
+		if (continuousSignTimes >= 7)
 		{
 			GameSign.resetSignNum(Singleton<Const>.Instance.modeId);
 			continuousSignTimes = GameSign.getSignNum(Singleton<Const>.Instance.modeId);
