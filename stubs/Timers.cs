@@ -9,7 +9,6 @@ namespace Timers
 {
     public class Timer
     {
-        internal UnityEngine.Object owner;
         internal float interval, elapsed;
         internal Action callback;
         public Action Delegate() => callback;
@@ -21,7 +20,7 @@ namespace Timers
 
         public Timer SetLoopableTimer(UnityEngine.Object owner, float interval, Action callback)
         {
-            var timer = new Timer { owner = owner, interval = interval, callback = callback };
+            var timer = new Timer { interval = interval, callback = callback };
             timers.Add(timer);
             return timer;
         }
