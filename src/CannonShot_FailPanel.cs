@@ -24,10 +24,10 @@ public class CannonShot_FailPanel : MonoBehaviour
         }
     }
     void Start () {
-        reTryBtn.onClick.AddListener(ReSatrtGame);
+        reTryBtn.onClick.AddListener(ReStartGame);
     }
 
-    private void ReSatrtGame()
+    private void ReStartGame()
     {
         // isOldLv is set before LoadLv so the same level reloads.
         MonoSingleton<CannonShot_GameCol>.Instance.isOldLv = true;
