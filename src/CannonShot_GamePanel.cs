@@ -42,12 +42,12 @@ public class CannonShot_GamePanel : MonoSingleton<CannonShot_GamePanel>
             {
                 //在ui上显示文字
 
-                Vector3 v3 = Camera.main.WorldToScreenPoint(MonoSingleton<CannonShot_GameCol>.Instance.Tongs[i].transform.position +
+                Vector3 screenPos = Camera.main.WorldToScreenPoint(MonoSingleton<CannonShot_GameCol>.Instance.Tongs[i].transform.position +
                     new Vector3(0, -3f, 0));
                 Vector3 pos;
                 // The label is only placed and shown when the screen point maps onto its canvas
                 // plane.
-                if (RectTransformUtility.ScreenPointToWorldPointInRectangle(tongCount.GetChild(i).GetComponent<RectTransform>(), v3, UICamera, out pos))
+                if (RectTransformUtility.ScreenPointToWorldPointInRectangle(tongCount.GetChild(i).GetComponent<RectTransform>(), screenPos, UICamera, out pos))
                 {
                     tongCount.GetChild(i).gameObject.SetActive(true);
                     tongCount.GetChild(i).transform.position = pos;
@@ -73,10 +73,10 @@ public class CannonShot_GamePanel : MonoSingleton<CannonShot_GamePanel>
 
          Vector3 gunPos= MonoSingleton<CannonShot_GameCol>.Instance.Guns[i].transform.position+ MonoSingleton<CannonShot_GameCol>.Instance.Guns[i].transform.up*-3f;
 
-                Vector3 v3 = Camera.main.WorldToScreenPoint(gunPos
+                Vector3 screenPos = Camera.main.WorldToScreenPoint(gunPos
                    );
                 Vector3 pos;
-                if (RectTransformUtility.ScreenPointToWorldPointInRectangle(gunCount.GetChild(i).GetComponent<RectTransform>(), v3, UICamera, out pos))
+                if (RectTransformUtility.ScreenPointToWorldPointInRectangle(gunCount.GetChild(i).GetComponent<RectTransform>(), screenPos, UICamera, out pos))
                 {
                     gunCount.GetChild(i).gameObject.SetActive(true);
                     gunCount.GetChild(i).transform.position = pos;
@@ -129,11 +129,11 @@ public class CannonShot_GamePanel : MonoSingleton<CannonShot_GamePanel>
 
                 Vector3 gunPos = MonoSingleton<CannonShot_GameCol>.Instance.Guns[i].transform.position + MonoSingleton<CannonShot_GameCol>.Instance.Guns[i].transform.up * -3f;
 
-                Vector3 v3 = Camera.main.WorldToScreenPoint(gunPos
+                Vector3 screenPos = Camera.main.WorldToScreenPoint(gunPos
                    );
                 
                 Vector3 pos;
-                if (RectTransformUtility.ScreenPointToWorldPointInRectangle(gunCount.GetChild(i).GetComponent<RectTransform>(), v3, UICamera, out pos))
+                if (RectTransformUtility.ScreenPointToWorldPointInRectangle(gunCount.GetChild(i).GetComponent<RectTransform>(), screenPos, UICamera, out pos))
                 {
                     gunCount.GetChild(i).gameObject.SetActive(true);
                     gunCount.GetChild(i).transform.position = pos;

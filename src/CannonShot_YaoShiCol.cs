@@ -9,8 +9,8 @@ public class CannonShot_YaoShiCol : MonoBehaviour
 {
     private CannonShot_GameData data;
     private Transform uiKey;
-    private Vector3 v3;
-    private Vector2 v2;
+    private Vector3 targetPos;
+    private Vector2 screenPos;
     void Start () {
         data = Singleton<CannonShot_DataManager>.Instance.data;
 	}
@@ -29,10 +29,10 @@ public class CannonShot_YaoShiCol : MonoBehaviour
             AudioManager.Instance.PlaySound(5, 1f);
             // keyImg is indexed by keyCount before the increment, so the key flies to the next
             // empty slot; a fourth key would run past a three-slot array.
-            v3 = MonoSingleton<CannonShot_GamePanel>.Instance.keyImg[data.keyCount].transform.position;
+            targetPos = MonoSingleton<CannonShot_GamePanel>.Instance.keyImg[data.keyCount].transform.position;
 
-         v2 = MonoSingleton<CannonShot_GamePanel>.Instance.UICamera.WorldToScreenPoint(v3);
-            RectTransformUtility.ScreenPointToWorldPointInRectangle(MonoSingleton<CannonShot_GamePanel>.Instance.keyImg[data.keyCount].transform as RectTransform, v2, Camera.main, out v3);
+         screenPos = MonoSingleton<CannonShot_GamePanel>.Instance.UICamera.WorldToScreenPoint(targetPos);
+            RectTransformUtility.ScreenPointToWorldPointInRectangle(MonoSingleton<CannonShot_GamePanel>.Instance.keyImg[data.keyCount].transform as RectTransform, screenPos, Camera.main, out targetPos);
             data.isNoKey[data.currentLv] = true;
             data.keyCount++;
             Singleton<CannonShot_DataManager>.Instance.SaveByJson();
@@ -40,7 +40,7 @@ public class CannonShot_YaoShiCol : MonoBehaviour
             // DesKey destroys the object after two seconds even if the tween never completes.
             Invoke("DesKey", 2f);
 
-            transform.DOMove(v3 + new Vector3(0,0,-1.5f), 1).OnComplete(() =>
+            transform.DOMove(targetPos + new Vector3(0,0,-1.5f), 1).OnComplete(() =>
             {
                 AudioManager.Instance.PlaySound(6, 1f);
                 Destroy(this.gameObject);
