@@ -24,7 +24,7 @@ public class CannonShot_GamePanel : MonoSingleton<CannonShot_GamePanel>
 
     private CannonShot_GameData data;
     private int bulletCount;
-    private int ballCount;
+    private int ballsPerStar;
     public int index;
     /// <summary>
     /// Places a counter label under every container and cannon for the current level; labels with
@@ -199,7 +199,7 @@ public class CannonShot_GamePanel : MonoSingleton<CannonShot_GamePanel>
 
         // Balls per star: 32.5% of the surplus over the required total, e.g. 50 balls and 10
         // required gives (int)(40*0.325) = 13.
-        ballCount = (int)((bulletCount - winCount) * 0.325f);
+        ballsPerStar = (int)((bulletCount - winCount) * 0.325f);
 
       
         
@@ -277,21 +277,21 @@ public class CannonShot_GamePanel : MonoSingleton<CannonShot_GamePanel>
     /// </summary>
     public void UpdateUI()
     {
-        // Count from winCount to winCount+ballCount fills star one; up to winCount+2*ballCount
+        // Count from winCount to winCount+ballsPerStar fills star one; up to winCount+2*ballsPerStar
         // fills star two, and a full second star passes the level after two seconds.
         index = 0;
         if (Singleton<CannonShot_DataManager>.Instance.currentCount >= winCount &&
-            Singleton<CannonShot_DataManager>.Instance.currentCount <= winCount + ballCount)
+            Singleton<CannonShot_DataManager>.Instance.currentCount <= winCount + ballsPerStar)
         {
-            // ballCount of zero gives a division by zero; Unity stores the float result without
+            // ballsPerStar of zero gives a division by zero; Unity stores the float result without
             // throwing.
-            starImg[0].fillAmount = (float)(Singleton<CannonShot_DataManager>.Instance.currentCount - winCount) / ballCount;
+            starImg[0].fillAmount = (float)(Singleton<CannonShot_DataManager>.Instance.currentCount - winCount) / ballsPerStar;
             index = 0;
         }
-        else if (Singleton<CannonShot_DataManager>.Instance.currentCount > winCount + ballCount &&
-            Singleton<CannonShot_DataManager>.Instance.currentCount <= winCount + ballCount * 2)
+        else if (Singleton<CannonShot_DataManager>.Instance.currentCount > winCount + ballsPerStar &&
+            Singleton<CannonShot_DataManager>.Instance.currentCount <= winCount + ballsPerStar * 2)
         {
-            starImg[1].fillAmount = (float)(Singleton<CannonShot_DataManager>.Instance.currentCount - winCount - ballCount) / ballCount;
+            starImg[1].fillAmount = (float)(Singleton<CannonShot_DataManager>.Instance.currentCount - winCount - ballsPerStar) / ballsPerStar;
             index = 1;
             if (starImg[1].fillAmount >= 1)
             {

@@ -32,7 +32,7 @@ public class CannonShot_PassPanel : MonoBehaviour
     CannonShot_GameData data;
     int bulletCount;
     int winCount;
-    int ballCount;
+    int ballsPerStar;
     Timer time;
 
     double schedule;
@@ -72,10 +72,10 @@ public class CannonShot_PassPanel : MonoBehaviour
         // A third of the non-winning bullets, truncated, sets the width of each star band. For
         // example, 20 bullets with a win count of 10 gives (int)(10 * 0.325) = 3, so one star
         // covers 10–12, two stars 13–15, and three stars 16 or more.
-        ballCount = (int)((bulletCount - winCount) * 0.325f);
+        ballsPerStar = (int)((bulletCount - winCount) * 0.325f);
         // Below winCount none of these branches runs, so no star is shown and schedule keeps
         // whatever value it already had.
-        if (Singleton<CannonShot_DataManager>.Instance.currentCount >= winCount && Singleton<CannonShot_DataManager>.Instance.currentCount < winCount + ballCount)
+        if (Singleton<CannonShot_DataManager>.Instance.currentCount >= winCount && Singleton<CannonShot_DataManager>.Instance.currentCount < winCount + ballsPerStar)
         {
             starImg[0].gameObject.SetActive(true);
             AudioManager.Instance.PlaySound(21);
@@ -85,7 +85,7 @@ public class CannonShot_PassPanel : MonoBehaviour
             // IncreaseProgress.
             schedule = 0.04;
         }
-        else if (Singleton<CannonShot_DataManager>.Instance.currentCount >= winCount + ballCount && Singleton<CannonShot_DataManager>.Instance.currentCount < winCount + ballCount * 2)
+        else if (Singleton<CannonShot_DataManager>.Instance.currentCount >= winCount + ballsPerStar && Singleton<CannonShot_DataManager>.Instance.currentCount < winCount + ballsPerStar * 2)
         {
             starImg[0].gameObject.SetActive(true);
             AudioManager.Instance.PlaySound(21);
@@ -94,7 +94,7 @@ public class CannonShot_PassPanel : MonoBehaviour
             starImg[2].gameObject.SetActive(false);
             schedule = 0.08;
         }
-        else if (Singleton<CannonShot_DataManager>.Instance.currentCount >= winCount + ballCount * 2)
+        else if (Singleton<CannonShot_DataManager>.Instance.currentCount >= winCount + ballsPerStar * 2)
         {
             starImg[0].gameObject.SetActive(true);
             AudioManager.Instance.PlaySound(21);
