@@ -24,7 +24,7 @@ public class CannonShot_BoxBtnItems : MonoBehaviour
     /// the ball skin matching id.
     /// </summary>
     private int coins;
-    private int rotNum;
+    private int prizeKind;
     //当前小瓷砖种类
     public int id;
     //掉落金币数组
@@ -122,17 +122,17 @@ public class CannonShot_BoxBtnItems : MonoBehaviour
                 Debug.Log(true);
                 // Adding 1 maps index 0 to case 1 (skin, weight 10) and index 1 to case 2 (coins,
                 // weight 90).
-                rotNum = randRate(new int[] { 10, 90 }, 100)+1;
-                switch (rotNum)
+                prizeKind = randRate(new int[] { 10, 90 }, 100)+1;
+                switch (prizeKind)
                 {
                     //瓷砖
                     case 1:
-                        Debug.Log(rotNum);
+                        Debug.Log(prizeKind);
                         GetSkinPrize();
                         break;
                     //金币
                     case 2:
-                        Debug.Log(rotNum);
+                        Debug.Log(prizeKind);
                         GetCoinsPrize();
                         break;
                 }
@@ -195,8 +195,8 @@ public class CannonShot_BoxBtnItems : MonoBehaviour
         {
             Transform coin = PoolManager.Pools["UIPool"].Spawn("coin");
             coinsImg.Add(coin);
-            Vector2 os = Random.insideUnitCircle*0.5f;
-            coin.transform.position = new Vector3(transform.position.x + os.x, transform.position.y + os.y, transform.position.z);
+            Vector2 offset = Random.insideUnitCircle*0.5f;
+            coin.transform.position = new Vector3(transform.position.x + offset.x, transform.position.y + offset.y, transform.position.z);
             coin.transform.DOMove(boxPanel.coinCount.transform.position, 1).SetEase(Ease.InCirc).OnComplete(()=> {
                 // Each coin returns to the pool when its flight ends.
                 PoolManager.Pools["UIPool"].Despawn(coin);

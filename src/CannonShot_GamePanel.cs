@@ -308,7 +308,7 @@ public class CannonShot_GamePanel : MonoSingleton<CannonShot_GamePanel>
 
     private void AddBulletByAds()
     {
-        OpenAdResultCallback OpenAdresultCallback = (isSucces) =>
+        OpenAdResultCallback openAdResultCallback = (isSucces) =>
         {
             if (!isSucces)
             {
@@ -335,7 +335,7 @@ public class CannonShot_GamePanel : MonoSingleton<CannonShot_GamePanel>
             }
         };
         //播放广告
-        LyAds.openAd(Singleton<Const>.Instance.AdList[5], OpenAdresultCallback, adCloseCallback);
+        LyAds.openAd(Singleton<Const>.Instance.AdList[5], openAdResultCallback, adCloseCallback);
     }
 
     private void ReStartGame()

@@ -33,7 +33,7 @@ public class CannonShot_PassPanel : MonoBehaviour
     int bulletCount;
     int winCount;
     int ballsPerStar;
-    Timer time;
+    Timer timer;
 
     double schedule;
     void OnEnable()
@@ -180,7 +180,7 @@ public class CannonShot_PassPanel : MonoBehaviour
         double count = data.currentSkinSchedule;
         bool isAdd = true;
 
-        time = MonoSingleton<TimersManager>.Instance.SetLoopableTimer(this, 0.1f, () =>
+        timer = MonoSingleton<TimersManager>.Instance.SetLoopableTimer(this, 0.1f, () =>
         {
             // The timer keeps looping after the fill ends. isAdd turns the later ticks into
             // no-ops, and OnDisable is what finally clears the timer.
@@ -269,7 +269,7 @@ public class CannonShot_PassPanel : MonoBehaviour
     }
     void UnlockGunSkin()
     {
-        lygame.OpenAdResultCallback cb = isSucces =>
+        lygame.OpenAdResultCallback openAdResultCallback = isSucces =>
         {
             if (!isSucces)
             {
@@ -277,7 +277,7 @@ public class CannonShot_PassPanel : MonoBehaviour
             }
         };
 
-        lygame.OnAdCloseCallback onCal = (isReward) =>
+        lygame.OnAdCloseCallback adCloseCallback = (isReward) =>
         {
             if (isReward)
             {
@@ -301,7 +301,7 @@ public class CannonShot_PassPanel : MonoBehaviour
                 }
             }
         };
-        lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[0], cb, onCal);
+        lygame.LyAds.openAd(Singleton<Const>.Instance.AdList[0], openAdResultCallback, adCloseCallback);
     }
     void OpenBoxPanel()
     {
@@ -336,9 +336,9 @@ public class CannonShot_PassPanel : MonoBehaviour
         pifu.SetActive(false);
 
         // The timer is cleared so its callback does not keep running while the panel is inactive.
-        if (time != null)
+        if (timer != null)
         {
-            MonoSingleton<TimersManager>.Instance.ClearTimer(time.Delegate());
+            MonoSingleton<TimersManager>.Instance.ClearTimer(timer.Delegate());
         }
     }
 }
