@@ -3,11 +3,11 @@ using lygame;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of DESIGN.md, numbered as there.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each thing the player can do.</summary>
+public class FeatureTests : GameTest
 {
     [Fact]
-    public void Job01_HomeShowsCoinsAndOpensHudSignAndSkins()
+    public void HomeShowsCoinsAndOpensHudSignAndSkins()
     {
         Data.coinsCount = 120;
         Run("click Canvas/Main/StartBtn");
@@ -20,7 +20,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_PlayFiresScoresFillsStarsAndPasses()
+    public void PlayFiresScoresFillsStarsAndPasses()
     {
         Run("click Canvas/Main/StartBtn");
         Assert.Equal("1", TextAt("Canvas/HUD/Level"));
@@ -43,7 +43,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_TutorialTipsShowOnceOnLevelsOneAndFiveAndClose()
+    public void TutorialTipsShowOnceOnLevelsOneAndFiveAndClose()
     {
         Run("click Canvas/Main/StartBtn");
         Assert.True(Open("Canvas/HUD/Tips/Tip1"));
@@ -61,7 +61,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_SettleShowsWhenBallsRunOutAndPassesWithEveryBucketAtTarget()
+    public void SettleShowsWhenBallsRunOutAndPassesWithEveryBucketAtTarget()
     {
         Run("click Canvas/Main/StartBtn");
         Assert.False(Open("Canvas/HUD/SettleBtn"));
@@ -74,7 +74,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_RestartReloadsTheSameLevelAndShowsHome()
+    public void RestartReloadsTheSameLevelAndShowsHome()
     {
         Run("click Canvas/Main/StartBtn", "hold 0.5", "click Canvas/HUD/RestartBtn");
         Assert.True(Open("Canvas/Main"));
@@ -86,7 +86,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_MoreBallsByAdToastsWithoutAdAndAddsTenWhenRewarded()
+    public void MoreBallsByAdToastsWithoutAdAndAddsTenWhenRewarded()
     {
         Run("click Canvas/Main/StartBtn", "click Canvas/HUD/AddBallsBtn");
         Assert.Contains("toast: 暂无视频广告，请稍后再试", output.ToString());
@@ -98,7 +98,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_PassScreenShowsStarsFillsTheSkinBarAndGoesToTheNextLevel()
+    public void PassScreenShowsStarsFillsTheSkinBarAndGoesToTheNextLevel()
     {
         Data.keyCount = 1;
         Singleton<CannonShot_DataManager>.Instance.currentCount = 5;
@@ -117,7 +117,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_FailScreenShowsLevelAndKeysAndRetriesTheSameLevel()
+    public void FailScreenShowsLevelAndKeysAndRetriesTheSameLevel()
     {
         Data.keyCount = 2;
         Run("click Canvas/Main/StartBtn", "hold 1", "click Canvas/HUD/SettleBtn");
@@ -131,7 +131,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_SignInPaysDayOneMarksItAndRefusesASecondSignToday()
+    public void SignInPaysDayOneMarksItAndRefusesASecondSignToday()
     {
         Run("click Canvas/Main/SignBtn", "click Canvas/Sign/SignBtn");
         Assert.False(At<UnityEngine.UI.Button>("Canvas/Sign/SignBtn").interactable);
@@ -146,7 +146,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_ChestsSpendAKeyEachPayCoinsAndContinueToTheNextLevel()
+    public void ChestsSpendAKeyEachPayCoinsAndContinueToTheNextLevel()
     {
         ToChests();
         Assert.True(Open("Canvas/Chests/Keys/Key2"));
@@ -167,7 +167,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_PrizeScreenShowsTheBallSkinWonOnTheNinthChestAndReturns()
+    public void PrizeScreenShowsTheBallSkinWonOnTheNinthChestAndReturns()
     {
         for (int i = 0; i < 9; i++) Data.bulletList[i] = true;
         LyAds.SetTestAd(true);
@@ -183,7 +183,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_BallSkinsOwnedAreChosenAndSavedLockedAreNot()
+    public void BallSkinsOwnedAreChosenAndSavedLockedAreNot()
     {
         Data.bulletList[3] = true;
         Run("click Canvas/Main/SkinsBtn");
@@ -199,7 +199,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_CannonSkinChosenIsSavedPreviewedTurningAndWornInTheLevel()
+    public void CannonSkinChosenIsSavedPreviewedTurningAndWornInTheLevel()
     {
         Data.gunList[2] = true;
         Run("click Canvas/Main/SkinsBtn");
@@ -220,7 +220,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_KeyIsTakenOnceAndEffectsReturnToTheirPool()
+    public void KeyIsTakenOnceAndEffectsReturnToTheirPool()
     {
         Run("click Canvas/Main/StartBtn", "hold 0.2", "hit Level1(Clone)/Key");
         Assert.Equal(1, Data.keyCount);
@@ -237,7 +237,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_ProgressIsSavedAndLoadedAtTheNextStart()
+    public void ProgressIsSavedAndLoadedAtTheNextStart()
     {
         Run("click Canvas/Main/StartBtn", "hold 1");
         Hit("Tong0", 5);
